@@ -273,7 +273,7 @@ public class Player : MonoBehaviour
 						rigidbody.position = new Vector3(topviewTransform.position.x - CAMERA_BORDERS + playerSize ,
 							rigidbody.position.y, rigidbody.position.z);
 					}
-					else if (playerChildRigidbody.position.x > topviewTransform.position.x + CAMERA_BORDERS - playerSize)
+					else if (rigidbody.position.x > topviewTransform.position.x + CAMERA_BORDERS - playerSize)
 					{
 						rigidbody.position = new Vector3(topviewTransform.position.x + CAMERA_BORDERS - playerSize,
 							rigidbody.position.y, rigidbody.position.z);
@@ -475,7 +475,7 @@ public class Player : MonoBehaviour
 		invincible = -1;
 	}
 	
-	private void OnCollisionrEnter(Collision collider)
+	private void OnCollisionEnter(Collision collider)
 	{
 
 		if (leftScreenActive )

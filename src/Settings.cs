@@ -7,9 +7,16 @@ using UnityEngine;
 public static class Settings {
 
 	/// <summary>
-	/// Never filled in here, so every lookup returns 0 unless set elsewhere.
+	/// Filled from the rule of Game.InitGame and Game.LevelUp: level L shows top world type
+	/// floor(L/2)*2 and side world type floor((L+1)/2)*2+1, for L from 0 to 10.
 	/// </summary>
 	private static int[,] levelNumbers = new int[6, 6];
+
+	static Settings() {
+		for (int level = 0; level < 11; level++) {
+			levelNumbers[level / 2, (level + 1) / 2] = level;
+		}
+	}
 	
 	// Default settings
 	private static int dataActive = 0;
