@@ -50,7 +50,7 @@ public class Enemy : MonoBehaviour {
 	public GameObject enemyBulletPrefab;
 
 	public Bullet[] bullet = new Bullet[MAX_BULLETS];
-	private bool playerFires = false;
+	[HideInInspector] public bool playerFires = false;
 
 	private Vector3 shootingAngle = Vector3.left;
 	private Vector3 targetShootingAngle;

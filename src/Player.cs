@@ -212,7 +212,7 @@ public class Player : MonoBehaviour
 
 
 
-				if (fireDown || autoFire)
+				if (obstacleManager.enemy.playerFires || autoFire)
 				{
 					// Fires at most once every SHOOTING_TIME seconds.
 					if (Time.time > lastFireTime + SHOOTING_TIME)
