@@ -88,8 +88,8 @@ public static class Scenes {
 		EyeAnimation eyes = Art(game.titleScreenObject.AddComponent<EyeAnimation>());
 		eyes.colorPalette = Palette(4);
 		game.eyesTransform = Picture("eyes", null).transform;
-		game.paneuropaTransform = Picture("paneuropa", null).transform;
-		game.paneuropaBackgroundTransform = Picture("paneuropaBackground", null).transform;
+		game.paneuropaTransform = Picture("logo", null).transform;
+		game.paneuropaBackgroundTransform = Picture("logoBackground", null).transform;
 		game.startScreenParticleTransform = Make("startParticles", null, 0, 0, 0).AddComponent<ParticleSystem>().transform;
 		GameObject levels = Make("levels", null, 0, 0, 8);
 		game.levelContainerTransform = levels.transform;

@@ -60,17 +60,19 @@ public class ContactTests : Play {
 	}
 
 	[Fact]
-	public void FlyingThroughAnItemTakesIt() {
+	public void FlyingThroughItemsTakesThemTwoAtATime() {
 		Begin(levelsUnlocked: 1);
+		Host.Begin("Loading Scene", 17);
 		ToLevelSelect();
 		StartLevel(0);
-		if (!UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name.StartsWith("0") && t.position.x > 0)) Run("Switch");
-		bool top = !Craft.sideviewFrameRenderer.enabled;
-		TakeItem();
-		Assert.Equal(1, top ? Craft.itemsTopView : Craft.itemsSideView);
-		Assert.Equal(0, top ? Craft.itemsSideView : Craft.itemsTopView);
-		PlayerGUI gui = Find<PlayerGUI>();
-		Assert.Equal(0.12f * 0.475f / 18, (top ? gui.itemBarLeft : gui.itemBarRight).transform.localScale.x, 5);
+		// this seed's first items: a square of four in the top view, a column either side of the craft
+		Transform[] square = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("0") && t.position.x > 0).ToArray();
+		Assert.Equal(4, square.Length);
+		Run("180");
+		Assert.Equal(4, Craft.itemsTopView);
+		Assert.Equal(0, Craft.itemsSideView);
+		Assert.All(square, item => Assert.InRange(item.position.x, -200.2f, -199.8f));
+		Assert.Equal(0.12f * 0.475f * 4 / 18, Find<PlayerGUI>().itemBarLeft.transform.localScale.x, 5);
 	}
 
 	[Fact]

@@ -7,8 +7,8 @@ using System.Reflection;
 
 namespace UnityEngine {
 	public class Object {
-		static int lastId;
-		internal readonly int id = ++lastId;
+		internal static int lastId;
+		internal int id = ++lastId;
 		internal bool destroyed;
 		string objectName = "";
 
@@ -44,13 +44,7 @@ namespace UnityEngine {
 
 		/// <summary>Marks the object gone; the scene lets go of it at the end of the frame.</summary>
 		public static void Destroy(Object obj) {
-			if (obj is Component) {
-				((Component)obj).gameObject.components.Remove((Component)obj);
-				obj.destroyed = true;
-			}
-			else {
-				((GameObject)obj).MarkDestroyed();
-			}
+			((GameObject)obj).MarkDestroyed();
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Component {
@@ -141,22 +135,19 @@ namespace UnityEngine {
 		/// <summary>The object's own active state, as the engine's old member had it.</summary>
 		public bool active { get { return owner.activeSelf; } set { owner.SetActive(value); } }
 
-		public T GetComponent<T>() where T : Component {
-			return owner.GetComponent<T>();
-		}
-
 		public T[] GetComponents<T>() where T : Component {
 			return owner.GetComponents<T>();
 		}
 
-		public Camera camera { get { return owner.camera; } }
 		public Renderer renderer { get { return owner.renderer; } }
 		public Collider collider { get { return owner.collider; } }
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
 		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
 
 		internal virtual Component Copy() {
-			return (Component)MemberwiseClone();
+			Component copy = (Component)MemberwiseClone();
+			copy.id = ++lastId;
+			return copy;
 		}
 
 		internal void Remap(Dictionary<Object, Object> map) {

@@ -163,10 +163,8 @@ namespace UnityEngine {
 	public static class Physics {
 		internal static HashSet<int> ignored = new HashSet<int>();
 
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
-			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
-			if (ignore) ignored.Add(key);
-			else ignored.Remove(key);
+		public static void IgnoreLayerCollision(int layer1, int layer2) {
+			ignored.Add(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
 		}
 	}
 }
