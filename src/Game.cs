@@ -372,6 +372,8 @@ public class Game : MonoBehaviour {
 	
 	public void LevelUp() {
 		level++;
+		obstacleManager.level = level;
+		player.level = level;
 		
 		// Levels 0 to 10 use world pairs; level 11 is the end boss. Top world is the even number
 		// at or below level, side world is odd: level 3 gives top 2, side 5.

@@ -114,7 +114,7 @@ public class ObstacleManager : MonoBehaviour {
 	bool bossActive;
 	bool tutorialActive;
 
-	int level;
+	[HideInInspector] public int level;
 	bool playing;
 	
 	void Start () {

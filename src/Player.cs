@@ -105,7 +105,7 @@ public class Player : MonoBehaviour
 
 	private bool autoFire = false;
 
-	private int level;
+	[HideInInspector] public int level;
 	/// <summary>
 	/// 0 means credits are off. 1 to 7 is the current credit page, and reaching 8 loads the loading
 	/// scene.

@@ -125,11 +125,10 @@ public class ContactTests : Play {
 	}
 
 	[Fact]
-	public void ABossBeatenInBothViewsRaisesTheLevel() {
-		Begin(difficulty: 0);
+	public void ABossBeatenInBothViewsRaisesTheLevelAndTheNextBossIsItsOwn() {
+		Begin(levelsUnlocked: 10, difficulty: 0);
 		ToLevelSelect();
 		StartLevel(0);
-		Run("Switch", "1", "Switch", "1", "Switch", "1", "Switch", "1");
 		Find<ObstacleManager>().ActivateBoss();
 		PlayerGUI gui = Find<PlayerGUI>();
 		Assert.Contains("Launch enemy. Full energy: 15", log.ToString());
@@ -141,11 +140,18 @@ public class ContactTests : Play {
 		}
 		Assert.Contains("Remove enemy", log.ToString());
 
-		Assert.Contains("Level 1 unlocked. Data saved.", log.ToString());
-		Assert.Contains("levelsUnlocked 1", File.ReadAllText(prefs));
+		Assert.Contains("Level 11 unlocked. Data saved.", log.ToString());
+		Assert.Contains("levelsUnlocked 11", File.ReadAllText(prefs));
 		WorldManager world = Find<WorldManager>();
-		Assert.Equal(new[] { 0, 3 }, new[] { world.GetTopWorldType(), world.GetSideWorldType() });
-		Assert.Equal(4.5f + 1 * 0.5f + 0, Find<Game>().speed);
+		Assert.Equal(new[] { 12, 12 }, new[] { world.GetTopWorldType(), world.GetSideWorldType() });
+		Assert.Equal(4.5f + 11 * 0.5f + 0, Find<Game>().speed);
+
+		// the new level (index 11) launches the end boss, and the craft turns its credit pages
+		Find<ObstacleManager>().ActivateBoss();
+		Assert.Contains("Launch enemy. Full energy: 45", log.ToString());
+		Craft.ShowEndCredits();
+		Run("Switch", "1");
+		Assert.Contains("tutorialText: MUSIC\n", Show());
 	}
 
 	[Fact]
