@@ -101,7 +101,7 @@ namespace UnityEngine {
 			foreach (Invocation call in invokes.Where(c => c.due <= Time.time).ToList()) {
 				if (call.repeat < 0) invokes.Remove(call);
 				else call.due += call.repeat;
-				if (!call.target.destroyed) Send(call.target, call.method);
+				Send(call.target, call.method);
 			}
 
 			blits.Clear();
@@ -112,7 +112,7 @@ namespace UnityEngine {
 			}
 
 			scene.RemoveAll(g => g.destroyed);
-			invokes.RemoveAll(c => c.target.destroyed || c.target.gameObject.destroyed);
+			invokes.RemoveAll(c => c.target.gameObject.destroyed);
 			List<KeyValuePair<string, bool>> pending = loads.ToList();
 			loads.Clear();
 			foreach (KeyValuePair<string, bool> load in pending) {
@@ -127,7 +127,7 @@ namespace UnityEngine {
 		}
 
 		static bool Runs(MonoBehaviour b) {
-			return b.enabled && !b.destroyed && b.gameObject.activeInHierarchy;
+			return b.enabled && b.gameObject.activeInHierarchy;
 		}
 
 		/// <summary>Calls the method of that name, private ones too, if the behaviour has one.</summary>

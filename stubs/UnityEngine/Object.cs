@@ -9,7 +9,6 @@ namespace UnityEngine {
 	public class Object {
 		internal static int lastId;
 		internal int id = ++lastId;
-		internal bool destroyed;
 		string objectName = "";
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
@@ -55,6 +54,7 @@ namespace UnityEngine {
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelf = true;
+		internal bool destroyed;
 		public int layer;
 		public Transform transform { get; private set; }
 
