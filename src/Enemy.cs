@@ -508,6 +508,8 @@ public class Enemy : MonoBehaviour {
 		instructCounter = 0;
 		moveCycle = 0;
 		Instruct ();
+		// The calling tick counts itself once more, so the restarted step keeps its full time.
+		instructCounter--;
 	}
 
 
@@ -700,9 +702,10 @@ public class Enemy : MonoBehaviour {
 
 		sound.PlayHurtEnemy();
 
+		// Removed before the win, as the win may launch the next boss (the end boss).
 		if (!sideActive && !topActive) {
-			obstacleManager.WinEnemy();
 			RemoveEnemy();
+			obstacleManager.WinEnemy();
 		}
 	}
 

@@ -391,6 +391,10 @@ public class Game : MonoBehaviour {
 		// Base 4.5 here against 5 in InitGame, so advancing mid-run is half a unit slower than
 		// starting that level directly.
 		speed = 4.5f + level * 0.5f + Settings.GetDifficulty();
+		// Level 11 brings in the end boss at once, as InitGame does, after the bar is widened.
+		if (level >= 11) {
+			obstacleManager.ActivateBoss();
+		}
 	}
 	
 	private void UpdateLevelSelectWorld(bool markActive) {

@@ -331,7 +331,7 @@ public class Player : MonoBehaviour
 					
 					// Mirrors back into the top view, the inverse of the copy above.
 					transform.position = new Vector3(playerChildRigidbody.transform.position.x,
-					                                 playerChildRigidbody.position.y,
+					                                 transform.position.y,
 					                                 playerChildRigidbody.position.z - WORLDS_OFFSET);
 				}
 

@@ -133,7 +133,7 @@ public class ContactTests : Play {
 		PlayerGUI gui = Find<PlayerGUI>();
 		Assert.Contains("Launch enemy. Full energy: 15", log.ToString());
 		float bar = 0.12f * 0.475f, step = bar / 15;
-		for (int frame = 0; frame < 3000 && Find<Enemy>().IsActive(); frame++) {
+		for (int frame = 0; frame < 3000 && Find<ObstacleManager>().level == 10; frame++) {
 			Fight(1);
 			Assert.Equal(0, Math.Round(gui.enemyBarLeft.transform.localScale.x / step, 3) % 1);
 			Assert.Equal(0, Math.Round(gui.enemyBarRight.transform.localScale.x / step, 3) % 1);
@@ -146,9 +146,11 @@ public class ContactTests : Play {
 		Assert.Equal(new[] { 12, 12 }, new[] { world.GetTopWorldType(), world.GetSideWorldType() });
 		Assert.Equal(4.5f + 11 * 0.5f + 0, Find<Game>().speed);
 
-		// the new level (index 11) launches the end boss, and the craft turns its credit pages
-		Find<ObstacleManager>().ActivateBoss();
+		// the new level (index 11) launches the end boss at once, its bar twice as wide, and the
+		// craft turns its credit pages
 		Assert.Contains("Launch enemy. Full energy: 45", log.ToString());
+		Assert.True(Find<Enemy>().IsActive());
+		Assert.Equal(0.24f * 0.95f * 0.5f, gui.enemyBarLeft.transform.localScale.x, 5);
 		Craft.ShowEndCredits();
 		Run("Switch", "1");
 		Assert.Contains("tutorialText: MUSIC\n", Show());

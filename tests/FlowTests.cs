@@ -133,7 +133,8 @@ public class FlowTests : Play {
 		Run("space", "Vertical=1 Horizontal=-1 30");
 		Transform child = craft.playerChild.transform;
 		Assert.True(child.position.y > 3);
-		Assert.Equal(new[] { child.position.x, child.position.y, child.position.z - 100 }, new[] { craft.transform.position.x, craft.transform.position.y, craft.transform.position.z });
+		// the top craft takes the side craft's x and lane, and keeps its own height
+		Assert.Equal(new[] { child.position.x, 0, child.position.z - 100 }, new[] { craft.transform.position.x, craft.transform.position.y, craft.transform.position.z });
 		for (int frame = 0; frame < 161; frame++) {
 			Run(frame == 60 ? "Switch" : frame < 60 ? "Vertical=-1 Horizontal=-1 1" : "Vertical=1 Horizontal=1 1");
 			Vector3 at = craft.transform.position;
