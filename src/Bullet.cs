@@ -48,7 +48,7 @@ public class Bullet : MonoBehaviour {
 			// killed when out of z range while the side copy is out of y range.
 			if (transform.position.x > topViewTransform.position.x + 12 || transform.position.x < topViewTransform.position.x - 12
 			    || ((transform.position.z > 12 || transform.position.z < -12)
-			    && (childBullet.position.y > 12 || playerChildTransform.position.y < -12))) {
+			    && (childBullet.position.y > 12 || childBullet.position.y < -12))) {
 				Kill();
 			}
 		}

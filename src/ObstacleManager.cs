@@ -240,7 +240,7 @@ public class ObstacleManager : MonoBehaviour {
 							obstalceTransform[0,currentTopObstacle++].position = new Vector3(z, y, x);
 							// The pool is recycled from slot 0, so the oldest obstacles get moved
 							// forward once the count is used up.
-							if (currentTopObstacle >= MAX_OBSTACLES - 1) {
+							if (currentTopObstacle >= MAX_OBSTACLES) {
 								Debug.Log("top reached: " + currentTopObstacle);
 								currentTopObstacle = 0;
 							}
@@ -252,7 +252,7 @@ public class ObstacleManager : MonoBehaviour {
 							// Side-view copies sit in the second world, offset along z by
 							// WORLDS_OFFSET plus half a camera size.
 							obstalceTransform[1,currentSideObstacle++].position = new Vector3(z, y, x) + Vector3.forward * (game.WORLDS_OFFSET + CAMERA_SIZE*0.5f) ;
-							if (currentSideObstacle >= MAX_OBSTACLES - 1) {
+							if (currentSideObstacle >= MAX_OBSTACLES) {
 								currentSideObstacle = 0;
 							}
 						}

@@ -209,13 +209,14 @@ public class Sound : MonoBehaviour {
 	}
 	
 	public void Unpause() {
+		// The alert loop is an effect, started with effects on, as in PlayMusic.
 		if (sfxOn) {
 			sfx.PlayOneShot(sfxPause);
+			alertSource.Play();
 		}
 		if (musicOn) {
 			musicSource.Play();
 			bossSource.Play();
-			alertSource.Play();
 		}
 	}
 	
