@@ -78,7 +78,7 @@ public class ObstacleManager : MonoBehaviour {
 	
 	float gridSize;
 //	                     a/b   total
-	Transform[,] obstalceTransform;
+	Transform[,] obstacleTransform;
 	Transform[,] goodieTransform;
 	Vector3[,] goodieOrigin;
 	int currentTopObstacle;
@@ -134,23 +134,23 @@ public class ObstacleManager : MonoBehaviour {
 			}
 		}
 		
-		obstalceTransform = new Transform[2, MAX_OBSTACLES];
+		obstacleTransform = new Transform[2, MAX_OBSTACLES];
 		for (int i = 0; i < MAX_OBSTACLES; i++) {
 			//top
 			GameObject go = (GameObject)Instantiate(obstaclePrefab, new Vector3(100,100,100), Quaternion.Euler(new Vector3(90, 90, 0)));
 			go.name = "ObstacleA" + i;
 			go.renderer.material = materialTop;
-			obstalceTransform[0, i] = go.transform;
+			obstacleTransform[0, i] = go.transform;
 			// Scales each obstacle to half a grid cell.
-			obstalceTransform[0, i].localScale = Vector3.one * 0.5f * CAMERA_SIZE * 2 / GRID;
-			obstalceTransform[0, i].parent = transform;
+			obstacleTransform[0, i].localScale = Vector3.one * 0.5f * CAMERA_SIZE * 2 / GRID;
+			obstacleTransform[0, i].parent = transform;
 			//side
 			go = (GameObject)Instantiate(obstaclePrefab, new Vector3(100,100,100), Quaternion.identity);
 			go.name = "ObstacleB" + i;
 			go.renderer.material = materialSide;
-			obstalceTransform[1, i] = go.transform;
-			obstalceTransform[1, i].localScale = Vector3.one * 0.5f * CAMERA_SIZE * 2 / GRID;
-			obstalceTransform[1, i].parent = transform;
+			obstacleTransform[1, i] = go.transform;
+			obstacleTransform[1, i].localScale = Vector3.one * 0.5f * CAMERA_SIZE * 2 / GRID;
+			obstacleTransform[1, i].parent = transform;
 		}
 		
 		goodieTransform = new Transform[2, MAX_GOODIES];
@@ -237,7 +237,7 @@ public class ObstacleManager : MonoBehaviour {
 						//TOP
 						if (matrixTop[zi + gx,xi] == 0) {
 							matrixTop[zi + gx,xi] = array[zi,yi,xi];
-							obstalceTransform[0,currentTopObstacle++].position = new Vector3(z, y, x);
+							obstacleTransform[0,currentTopObstacle++].position = new Vector3(z, y, x);
 							// The pool is recycled from slot 0, so the oldest obstacles get moved
 							// forward once the count is used up.
 							if (currentTopObstacle >= MAX_OBSTACLES) {
@@ -251,7 +251,7 @@ public class ObstacleManager : MonoBehaviour {
 							matrixSide[zi + gx, yi] = array[zi,yi,xi];
 							// Side-view copies sit in the second world, offset along z by
 							// WORLDS_OFFSET plus half a camera size.
-							obstalceTransform[1,currentSideObstacle++].position = new Vector3(z, y, x) + Vector3.forward * (game.WORLDS_OFFSET + CAMERA_SIZE*0.5f) ;
+							obstacleTransform[1,currentSideObstacle++].position = new Vector3(z, y, x) + Vector3.forward * (game.WORLDS_OFFSET + CAMERA_SIZE*0.5f) ;
 							if (currentSideObstacle >= MAX_OBSTACLES) {
 								currentSideObstacle = 0;
 							}
@@ -382,8 +382,8 @@ public class ObstacleManager : MonoBehaviour {
 		// reused.
 		Vector3 p = new Vector3(-2000, -2000, -2000);
 		for (int i = 0; i < game.MAX_OBSTACLES; i++) {
-			obstalceTransform[0,i].position = p;
-			obstalceTransform[1,i].position = p;
+			obstacleTransform[0,i].position = p;
+			obstacleTransform[1,i].position = p;
 		}
 		
 		playing = false;

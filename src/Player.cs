@@ -475,13 +475,13 @@ public class Player : MonoBehaviour
 		invincible = -1;
 	}
 	
-	private void OnCollisionEnter(Collision collider)
+	private void OnCollisionEnter(Collision collision)
 	{
 
 		if (leftScreenActive )
 		{
 			Hit(true);
-			Debug.Log(collider);
+			Debug.Log(collision);
 		}
 	}
   
@@ -490,7 +490,7 @@ public class Player : MonoBehaviour
 	/// <summary>
 	/// Continuous contact keeps calling Hit, and Hit ignores calls while invincible.
 	/// </summary>
-	private void OnCollisionStay(Collision collider)
+	private void OnCollisionStay(Collision collision)
 	{
 		if (leftScreenActive )
 		{

@@ -14,12 +14,12 @@ public class PlayerChild : MonoBehaviour
 	{
 	
 	}
-	private void OnCollisionEnter(Collision collider)
+	private void OnCollisionEnter(Collision collision)
 	{
     playerParent.ChildIsColliding(true);
 	}
 	
-	private void OnCollisionStay(Collision collider)
+	private void OnCollisionStay(Collision collision)
 	{
     playerParent.ChildIsColliding(false);
 	}
