@@ -599,7 +599,7 @@ public class Enemy : MonoBehaviour {
 			renderer.enabled = true;
 			childEnemy.renderer.enabled = true;
 			endBossTopRenderer.enabled = false;
-			endBossSideRenderer.renderer.enabled = false;
+			endBossSideRenderer.enabled = false;
 			endBossTopRenderer.collider.enabled = false;
 			endBossSideRenderer.collider.enabled = false;
 		}
@@ -607,7 +607,7 @@ public class Enemy : MonoBehaviour {
 			renderer.enabled = false;
 			childEnemy.renderer.enabled = false;
 			endBossTopRenderer.enabled = true;
-			endBossSideRenderer.renderer.enabled = true;
+			endBossSideRenderer.enabled = true;
 			endBossTopRenderer.collider.enabled = true;
 			endBossSideRenderer.collider.enabled = true;
 		}
@@ -643,9 +643,6 @@ public class Enemy : MonoBehaviour {
 	/// refresh the energy bar and sound.
 	/// </summary>
 	public void Kill (bool top) {
-		Color tint = Color.white;
-		Vector3 pos = (!top? childEnemy.position : transform.position);
-
 		if (top && topActive) {
 			energyTop--;
 			if (!endBoss) {
@@ -698,7 +695,7 @@ public class Enemy : MonoBehaviour {
 		}
 		
 
-		obstacleManager.UpdateEnemyEnergy ((float)energyTop/(float)fullEnergy, (float)energySide/(float)fullEnergy, endBoss);
+		obstacleManager.UpdateEnemyEnergy ((float)energyTop/fullEnergy, (float)energySide/fullEnergy, endBoss);
 
 		sound.PlayHurtEnemy();
 

@@ -69,10 +69,7 @@ public class Game : MonoBehaviour {
 		sideviewCamera = sideview.camera;
 		topdownCamera = topdown.camera;
 		
-		int gap = 0;
-		
-		cameraWidth = 0;
-		gap = (int)(width / 48f);
+		int gap = (int)(width / 48f);
 		cameraWidth = (int)((width - 3 * gap) * 0.5f);
 		
 		if (width < 500) {
@@ -406,7 +403,7 @@ public class Game : MonoBehaviour {
 			if (i > maxLevel) {
 				levelBox[i].renderer.material = levelLockedMaterial;
 			}
-			else if (i == level && markActive == true) {
+			else if (i == level && markActive) {
 				levelBox[i].renderer.material = levelActiveMaterial;
 			}
 			else {
@@ -511,7 +508,7 @@ public class Game : MonoBehaviour {
 	}
 	
 	public void ShakeCamera(bool top) {
-		if (top == true) {
+		if (top) {
 			topCameraShake = 1;
 		}
 		else {

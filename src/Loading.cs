@@ -32,8 +32,7 @@ public class Loading : MonoBehaviour {
 			loadingMaterial.SetFloat("_Brightness",fadeToWhite);
 			Debug.Log(fadeToWhite);
 			if (fadeToWhite >= 1f) {
-				GameObject gameObject = GameObject.Find("game");
-				Game game = gameObject.GetComponent<Game>();
+				Game game = GameObject.Find("game").GetComponent<Game>();
 				game.LoadingScreenFinished();
 							
 				loadingMaterial.SetFloat("_Brightness",0f);

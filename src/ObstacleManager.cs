@@ -46,7 +46,7 @@ public static class ObstacleSetCreator {
 		int rIndex = Random.Range(0, totalTemplateTypes-reductions*2);
 		Debug.Log("New set: " + rIndex);
 		// Randomly swaps the vertical and depth axes, so one set can appear in two orientations.
-		bool swapDimensions = Random.value > 0.5f ? true : false;
+		bool swapDimensions = Random.value > 0.5f;
 
 		for (int i = 0; i < thisTemplateLength[rIndex]; i++) {
 			// Flips x and z and shifts y and z so indices land at zero or above. PositionObstacles
@@ -158,7 +158,7 @@ public class ObstacleManager : MonoBehaviour {
 		for (int i = 0; i < MAX_GOODIES; i++) {
 			//top
 			GameObject go = (GameObject)Instantiate(goodiePrefab, new Vector3(100,100,100), Quaternion.Euler(new Vector3(90, 90, 0)));
-			go.name = "" + 0 + System.String.Empty + i;
+			go.name = "0" + i;
 			go.renderer.material = goodieTop;
 			goodieTransform[0, i] = go.transform;
 			goodieTransform[0, i].localScale = Vector3.one * 0.5f * CAMERA_SIZE * 2 / GRID;
@@ -168,7 +168,7 @@ public class ObstacleManager : MonoBehaviour {
 			goodieOrigin[0, i] = new Vector3(-200, 50, 0);
 			//side
 			go = (GameObject)Instantiate(goodiePrefab, new Vector3(100,100,100), Quaternion.identity);
-			go.name = "" + 1 + System.String.Empty + i;
+			go.name = "1" + i;
 			go.renderer.material = goodieSide;
 			goodieTransform[1, i] = go.transform;
 			goodieTransform[1, i].localScale = Vector3.one * 0.5f * CAMERA_SIZE * 2 / GRID;
@@ -264,7 +264,7 @@ public class ObstacleManager : MonoBehaviour {
 		//GOODIES
 		int gshape = Random.Range(0, goodieShapeTypes);
 
-		bool useTop = Random.value > 0.5 ? true : false;
+		bool useTop = Random.value > 0.5;
 		int ux = Random.Range(0, 6);
 		int uy = Random.Range(3, 7);
 		int uz = Random.Range(3, 7);
@@ -391,7 +391,6 @@ public class ObstacleManager : MonoBehaviour {
 	
 	void removeAllGoodies () {
 		for (int i = 0; i < MAX_GOODIES; i++) {
-			float a = Mathf.Sin(Time.time * 15 + i / 2.0f) * 0.1f;
 			goodieOrigin[0, i] = new Vector3(-200, 50, 0);
 			goodieTransform[0, i].position = goodieOrigin[0, i];
 			goodieOrigin[1, i] = new Vector3(-200, 50, 0);

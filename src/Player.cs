@@ -389,8 +389,7 @@ public class Player : MonoBehaviour
 		{				
 			// This runs in every state. It keeps side-view y and top-view z inside the camera
 			// bounds.
-			Vector3 aux = playerChildRigidbody.position;
-			if (aux.y < sideviewTransform.position.y - CAMERA_BORDERS + playerSize)
+			if (playerChildRigidbody.position.y < sideviewTransform.position.y - CAMERA_BORDERS + playerSize)
 			{
 				playerChildRigidbody.MovePosition(new Vector3(playerChildRigidbody.position.x,
 					sideviewTransform.position.y - CAMERA_BORDERS + playerSize,playerChildRigidbody.position.z));
@@ -688,9 +687,7 @@ public class Player : MonoBehaviour
 	
 	public Vector3 FixedinputVector(Vector3 inputVector)
 	{
-		Vector3 res = calibrationMatrix.MultiplyVector(inputVector);
-		
-		return res;
+		return calibrationMatrix.MultiplyVector(inputVector);
 	}
 	
   // FOR STAGE TRANSITIONS

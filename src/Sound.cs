@@ -245,8 +245,8 @@ public class Sound : MonoBehaviour {
 	}
 	
 	public void UpdateSettings() {
-		musicOn = (Settings.GetMusicOn() == 1) ? true : false;
-		sfxOn = (Settings.GetSFXOn() == 1) ? true : false;
+		musicOn = Settings.GetMusicOn() == 1;
+		sfxOn = Settings.GetSFXOn() == 1;
 		Debug.Log("Music on: " + musicOn + "  SFX on: " + sfxOn);
 	}
 	

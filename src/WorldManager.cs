@@ -207,8 +207,8 @@ public class WorldManager : MonoBehaviour {
 		backgroundXScroll = (cameraTransform.position.x / 16) * backgroundTextureStep;
 		// Two world types share one background band of 5/16, hence the halved row offset; scroll
 		// follows camera x scaled by each view's speed.
-		backgroundTop.SetTextureOffset("_MainTex", new Vector2(backgroundXScroll * topBackgroundSpeed, -backgroundTextureStep * (int)(topWorldYTextureOffset / 2)));
-		backgroundSide.SetTextureOffset("_MainTex", new Vector2(backgroundXScroll * sideBackgroundSpeed, -backgroundTextureStep * (int)(sideWorldYTextureOffset / 2)));
+		backgroundTop.SetTextureOffset("_MainTex", new Vector2(backgroundXScroll * topBackgroundSpeed, -backgroundTextureStep * (topWorldYTextureOffset / 2)));
+		backgroundSide.SetTextureOffset("_MainTex", new Vector2(backgroundXScroll * sideBackgroundSpeed, -backgroundTextureStep * (sideWorldYTextureOffset / 2)));
 		
 		// Tiles and ghosts
 		nextCycleTime -= Time.deltaTime * 10;
