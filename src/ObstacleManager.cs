@@ -231,9 +231,9 @@ public class ObstacleManager : MonoBehaviour {
 			for (int yi = 0; yi < GRID; yi++) {
 				for (int xi = 0; xi < GRID; xi++) {
 					if (array[zi,yi,xi]==1) {
-						float z = zi * 1.6f + 7.2f + currentXPosition * CAMERA_SIZE * 2;
-						float x = xi * 1.6f - 7.2f;
-						float y = yi * 1.6f - 7.2f;
+						float z = zi * gridSize + 7.2f + currentXPosition * CAMERA_SIZE * 2;
+						float x = xi * gridSize - 7.2f;
+						float y = yi * gridSize - 7.2f;
 						//TOP
 						if (matrixTop[zi + gx,xi] == 0) {
 							matrixTop[zi + gx,xi] = array[zi,yi,xi];
@@ -275,9 +275,9 @@ public class ObstacleManager : MonoBehaviour {
 			if (useTop) {
 				///TOP /// TOP
 				if (matrixTop[xi + gx, zi] == 0) {
-					float z = xi * 1.6f + 7.2f + currentXPosition * CAMERA_SIZE * 2;
-					float x = yi * 1.6f - 7.2f;
-					float y = zi * 1.6f - 7.2f;
+					float z = xi * gridSize + 7.2f + currentXPosition * CAMERA_SIZE * 2;
+					float x = yi * gridSize - 7.2f;
+					float y = zi * gridSize - 7.2f;
 					goodieOrigin[0, currentGoodie] = new Vector3(z, x, y);
 					goodieTransform[0, currentGoodie].position = goodieOrigin[0, currentGoodie];
 					// Marks the cell with 2 so a later goodie in the same cell is skipped.
@@ -287,9 +287,9 @@ public class ObstacleManager : MonoBehaviour {
 			} else {
 				///SIDE ///SIDE
 				if (matrixSide[xi + gx, yi] == 0) {
-					float x = xi * 1.6f + 7.2f + currentXPosition * CAMERA_SIZE * 2;
-					float z = yi * 1.6f - 7.2f;
-					float y = zi * 1.6f - 7.2f;
+					float x = xi * gridSize + 7.2f + currentXPosition * CAMERA_SIZE * 2;
+					float z = yi * gridSize - 7.2f;
+					float y = zi * gridSize - 7.2f;
 					goodieOrigin[1, currentGoodie] = new Vector3(x, z, y) + Vector3.forward * (game.WORLDS_OFFSET + CAMERA_SIZE*0.5f);
 					goodieTransform[1, currentGoodie].position = goodieOrigin[1, currentGoodie];
 					matrixSide[xi + gx, yi] = 2;

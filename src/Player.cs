@@ -713,7 +713,7 @@ public class Player : MonoBehaviour
 		itemsTopView = 0;
 		
 		transform.position = new Vector3(0f,0,0);
-		playerChild.transform.position = new Vector3(0f,0,100);
+		playerChild.transform.position = new Vector3(0f,0,WORLDS_OFFSET);
 		
 		sidePlayerMaterial.shader = playerStandardShader;
 		topPlayerMaterial.shader = playerStandardShader;
