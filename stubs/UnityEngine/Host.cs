@@ -87,7 +87,7 @@ namespace UnityEngine {
 
 			if (Time.deltaTime > 0) Contacts();
 
-			List<MonoBehaviour> behaviours = scene.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+			List<MonoBehaviour> behaviours = scene.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 			foreach (MonoBehaviour b in behaviours) {
 				if (!b.started && Runs(b)) {
 					b.started = true;
@@ -105,7 +105,7 @@ namespace UnityEngine {
 			}
 
 			blits.Clear();
-			foreach (Camera camera in scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Camera>()).Where(c => c.enabled).ToList()) {
+			foreach (Camera camera in Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToList()) {
 				foreach (MonoBehaviour b in camera.gameObject.components.OfType<MonoBehaviour>().Where(b => b.enabled).ToList()) {
 					Send(b, "OnRenderImage", new RenderTexture(), new RenderTexture());
 				}
@@ -144,12 +144,12 @@ namespace UnityEngine {
 		/// another when the upright boxes around them overlap. Pairs that no behaviour hears are
 		/// passed over.</summary>
 		static void Contacts() {
-			foreach (Rigidbody body in scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>())) {
+			foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>()) {
 				body.position += body.velocity * Time.deltaTime;
 			}
 
 			var boxes = new List<Tuple<BoxCollider, Vector3, Vector3, bool>>();
-			foreach (BoxCollider box in scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider>()).Where(c => c.enabled)) {
+			foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>().Where(c => c.enabled)) {
 				System.Numerics.Matrix4x4 m = box.transform.localToWorld;
 				Vector3 h = box.size * 0.5f;
 				Vector3 extent = new Vector3(
@@ -168,8 +168,7 @@ namespace UnityEngine {
 				for (int j = i + 1; j < boxes.Count && boxes[j].Item2.x < a.Item3.x; j++) {
 					var b = boxes[j];
 					Collider ca = a.Item1, cb = b.Item1;
-					int layers = Math.Min(ca.gameObject.layer, cb.gameObject.layer) * 32 + Math.Max(ca.gameObject.layer, cb.gameObject.layer);
-					if ((a.Item4 || b.Item4) && a.Item2.y < b.Item3.y && b.Item2.y < a.Item3.y && a.Item2.z < b.Item3.z && b.Item2.z < a.Item3.z && !Physics.ignored.Contains(layers)) {
+					if ((a.Item4 || b.Item4) && a.Item2.y < b.Item3.y && b.Item2.y < a.Item3.y && a.Item2.z < b.Item3.z && b.Item2.z < a.Item3.z && !Physics.Ignores(ca.gameObject.layer, cb.gameObject.layer)) {
 						now[(long)Math.Min(ca.id, cb.id) << 32 | (uint)Math.Max(ca.id, cb.id)] = new[] { ca, cb };
 					}
 				}

@@ -164,7 +164,15 @@ namespace UnityEngine {
 		internal static HashSet<int> ignored = new HashSet<int>();
 
 		public static void IgnoreLayerCollision(int layer1, int layer2) {
-			ignored.Add(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
+			ignored.Add(Pair(layer1, layer2));
+		}
+
+		internal static bool Ignores(int layer1, int layer2) {
+			return ignored.Contains(Pair(layer1, layer2));
+		}
+
+		static int Pair(int layer1, int layer2) {
+			return Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
 		}
 	}
 }
